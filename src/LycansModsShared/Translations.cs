@@ -63,8 +63,7 @@ namespace LycansMods.Shared
         {
             get
             {
-                string choice = AppDomain.CurrentDomain.GetData(OverrideKey) as string;
-                return choice ?? "auto";
+                return AppDomain.CurrentDomain.GetData(OverrideKey) as string ?? "auto";
             }
         }
 
